@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using BRARITOR.Syvelix.App.Models;
+using Newtonsoft.Json;
+
+namespace BRARITOR.Syvelix.App.Services
+{
+    public class DataService<T>
+    {
+        private HttpClient client = new HttpClient();
+
+        public async Task<IEnumerable<T>> GetItemsAsync(string route)
+        {
+            client.BaseAddress = new Uri(App.apiUrl + route);
+            HttpResponseMessage response = await client.GetAsync(client.BaseAddress);
+            response.EnsureSuccessStatusCode();
+            return await Task.FromResult(JsonConvert.DeserializeObject<List<T>>(await response.Content.ReadAsStringAsync()));
+        }
+
+        public async Task<IEnumerable<T>> GetItemsByParametersAsync(string route,string parameter)
+        {
+            client.BaseAddress = new Uri(App.apiUrl + route + "/"+ parameter);
+            HttpResponseMessage response = await client.GetAsync(client.BaseAddress);
+            if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+            {
+                return await Task.FromResult(new List<T>());
+            }
+            response.EnsureSuccessStatusCode();
+            return await Task.FromResult(JsonConvert.DeserializeObject<List<T>>(await response.Content.ReadAsStringAsync()));
+        }
+
+        public async Task<T> GetItemByParametersAsync(string route, string parameter)
+        {
+            client.BaseAddress = new Uri(App.apiUrl + route + "/" + parameter);
+            HttpResponseMessage response = await client.GetAsync(client.BaseAddress);
+            if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+            {
+                return await Task.FromResult(default(T));
+            }
+            return await Task.FromResult(JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync()));
+        }
+
+        public async Task<bool> UpdateItemAsync(string route,T item)
+        {
+            try
+            {
+                HttpMethod method = new HttpMethod("PATCH");
+
+                HttpRequestMessage request = new HttpRequestMessage(method, App.apiUrl + route)
+                {
+                    Content = new StringContent(JsonConvert.SerializeObject(item), Encoding.UTF8, "application/json")
+                };
+
+                HttpResponseMessage response = await client.SendAsync(request);
+
+                response.EnsureSuccessStatusCode();
+
+                return await Task.FromResult(true);
+            }
+            catch (Exception e)
+            {
+                return await Task.FromResult(false);
+            }
+        }
+
+        public async Task<T> PostAsync(string route)
+        {
+            try
+            {
+                HttpMethod method = new HttpMethod("POST");
+
+                HttpRequestMessage request = new HttpRequestMessage(method, App.apiUrl + route)
+                {
+                    Content = null
+                };
+
+                HttpResponseMessage response = await client.SendAsync(request);
+                if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+                    return await Task.FromResult(default(T));
+
+                string responseString = await response.Content.ReadAsStringAsync();
+                response.EnsureSuccessStatusCode();
+
+                return await Task.FromResult(JsonConvert.DeserializeObject<T>(responseString));
+            }
+            catch (Exception e)
+            {
+                return await Task.FromResult(default(T));
+            }
+        }
+    }
+}
