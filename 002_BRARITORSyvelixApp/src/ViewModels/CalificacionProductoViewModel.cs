@@ -75,7 +75,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                 });
                 // The page closes before the upload, so the judge does not wait on the network.
                 await Navigation.PopAsync();
-                if (await DataStore.UpdateItemAsync(path: "CalificacionEstatica", Calificacion))
+                if (await DataStore.UpdateItemAsync(route: "CalificacionEstatica", Calificacion))
                 {
                     // The record is found again by id so the Sincronizado flag is set on the
                     // stored object.

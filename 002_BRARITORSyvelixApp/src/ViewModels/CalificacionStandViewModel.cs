@@ -65,7 +65,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                 // The page closes before the upload, so the judge does not wait on the network.
                 await Navigation.PopAsync();
 
-                if (await DataStore.UpdateItemAsync(path: "CalificacionStand", Calificacion))
+                if (await DataStore.UpdateItemAsync(route: "CalificacionStand", Calificacion))
                 {
                     // The record is found again by id so the Sincronizado flag is set on the
                     // stored object.

@@ -3,7 +3,6 @@ using BRARITOR.Syvelix.App.Services;
 using BRARITOR.Syvelix.App.Views;
 using Microsoft.AppCenter.Crashes;
 using Realms;
-using Realms.Sync;
 using System;
 using System.Collections.Generic;
 using System.Linq;

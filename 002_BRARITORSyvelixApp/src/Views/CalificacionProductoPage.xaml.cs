@@ -1,8 +1,7 @@
 using System;
 using BRARITOR.Syvelix.App.Controls;
 using BRARITOR.Syvelix.App.Converters;
-using BRARITOR.Syvelix.App.Core;
-using BRARITOR.Syvelix.App.Core.Models;
+using BRARITOR.Syvelix.App.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -17,10 +16,13 @@ namespace BRARITOR.Syvelix.App.Views
         private Slider sliderAspecto;
         private Slider sliderOriginalidad;
         private Label Total;
+        CalificacionProductoViewModel viewModel;
 
-        public CalificacionProductoPage()
+        public CalificacionProductoPage(CalificacionProductoViewModel viewModel)
         {
             InitializeComponent();
+
+            BindingContext = this.viewModel = viewModel;
         }
 
         public void Slider_ValueChanged(object sender, ValueChangedEventArgs e)
@@ -34,18 +36,15 @@ namespace BRARITOR.Syvelix.App.Views
 
         public async void Button_Clicked(object sender, EventArgs e)
         {
-            Calificacion aux = new Calificacion
-            {
-                PunteoAspecto = (int)sliderAspecto.Value,
-                PunteoJugosidad = (int)sliderJugosidad.Value,
-                PunteoOriginalidad = (int)sliderOriginalidad.Value,
-                PunteoSabor = (int)sliderSabor.Value,
-                PunteoTextura = (int)sliderTextura.Value
-            };
+            viewModel.Calificacion.PunteoAspecto = (int)sliderAspecto.Value;
+            viewModel.Calificacion.PunteoJugosidad = (int)sliderJugosidad.Value;
+            viewModel.Calificacion.PunteoOriginalidad = (int)sliderOriginalidad.Value;
+            viewModel.Calificacion.PunteoSabor = (int)sliderSabor.Value;
+            viewModel.Calificacion.PunteoTextura = (int)sliderTextura.Value;
 
             // Each score is truncated toward zero by the int cast, so 59.9 is submitted as 59
             // while the running total used the unrounded values.
-            await CustomPage.Current.AgregarCalificacion(BRARITOR.Syvelix.App.Core.Pages.MenuPageType.Productos, aux);
+            viewModel.SaveCommand.Execute(null);
         }
 
         private void InitializeComponent()
@@ -78,7 +77,7 @@ namespace BRARITOR.Syvelix.App.Views
                 { "PuntuacionConverter", new PuntuacionConverter() }
             };
 
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
             BackgroundColor = (Color)BuscarRecurso("BackgroundColorPrimary");
 
             // Encabezado con la imagen del producto y el horario

@@ -1,5 +1,4 @@
 using System;
-using BRARITOR.Syvelix.App.Helpers;
 using BRARITOR.Syvelix.App.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace BRARITOR.Syvelix.App.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CalificacionesPage : ContentPage
     {
-        public CalificacionesPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one standings row: a 40-unit position column with a red block, the team name
         /// taking the remaining width, and a 0.35-star score column on an orange block.

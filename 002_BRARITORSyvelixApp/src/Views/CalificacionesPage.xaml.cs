@@ -12,6 +12,8 @@ namespace BRARITOR.Syvelix.App.Views
         public CalificacionesPage()
         {
             InitializeComponent();
+            foreach (var list in new[] { listGeneral, listProducto1, listProducto2, listProducto3, listProducto4, listProducto5 })
+                list.ItemTemplate = CreateCalificacionTemplate();
 
             // The view model is built for the Amateur contest type only, so every ranking on this
             // screen draws from that type.

@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace BRARITOR.Syvelix.App.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CalificacionesProfessionalPage : ContentPage
     {
-        public CalificacionesProfessionalPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one list row: a fixed 40-unit position column, the team name taking the remaining
         /// width, and a score column at 0.35 star. A column without a width defaults to one star,

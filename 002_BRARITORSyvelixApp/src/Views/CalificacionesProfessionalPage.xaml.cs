@@ -12,6 +12,8 @@ namespace BRARITOR.Syvelix.App.Views
         public CalificacionesProfessionalPage()
         {
             InitializeComponent();
+            foreach (var list in new[] { listGeneral, listProducto1, listProducto2, listProducto3, listProducto4, listProducto5 })
+                list.ItemTemplate = CreateCalificacionTemplate();
             // The Profesional type selects the professional-judge variant of the shared ratings
             // view model.
             viewModel = new CalificacionesViewModel(CalificacionesViewModel.CalificacionType.Profesional);

@@ -6,7 +6,6 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Essentials;
-using BRARITOR.Syvelix.App.Enums;
 using System.Net.Mime;
 using Lottie.Forms;
 using System.Net.Http;

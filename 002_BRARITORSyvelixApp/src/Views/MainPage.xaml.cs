@@ -1,6 +1,4 @@
-using BRARITOR.Syvelix.App.Helpers;
 using BRARITOR.Syvelix.App.Models;
-using BRARITOR.Syvelix.App.Resx;
 using BRARITOR.Syvelix.App.Services;
 using BRARITOR.Syvelix.App.ViewModels;
 using Realms;
