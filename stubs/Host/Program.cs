@@ -2,7 +2,6 @@
 // Xamarin.Forms' platform services, creates App, starts it, shows its pages as text and passes on
 // the commands read from standard input, one a line.
 using System;
-using System.Globalization;
 
 namespace BRARITOR.Syvelix.Host
 {
@@ -10,8 +9,6 @@ namespace BRARITOR.Syvelix.Host
     {
         static int Main(string[] args)
         {
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
-            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
             string api = null;
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--api")

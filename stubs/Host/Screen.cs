@@ -77,6 +77,10 @@ namespace BRARITOR.Syvelix.Host
             page.SendAppearing();
         }
 
+        // What the screen shows: the side menu while it is open, else the page on screen.
+        static Page Displayed() =>
+            MainPage is MasterDetailPage main && main.IsPresented && MainPage.Navigation.ModalStack.Count == 0 ? main.Master : Shown();
+
         static string Header(Page page) => $"{page.Title} ({page.GetType().Name})";
 
         // What the page shows, in order, hidden elements left out; list views are not entered.
@@ -133,7 +137,7 @@ namespace BRARITOR.Syvelix.Host
 
         public string Print()
         {
-            var page = Shown();
+            var page = Displayed();
             var text = new StringBuilder("== " + Header(page) + " ==\n");
             foreach (var e in Visible(page))
             {
@@ -171,7 +175,7 @@ namespace BRARITOR.Syvelix.Host
         // Taps the first button, toolbar item or list row whose text, or icon file name, holds the text.
         public string Tap(string what)
         {
-            var page = Shown();
+            var page = Displayed();
             foreach (var e in Visible(page))
             {
                 if (e is Button button && (Has(button.Text, what) || Has(FileName(button.ImageSource), what)))
@@ -229,12 +233,14 @@ namespace BRARITOR.Syvelix.Host
             return null;
         }
 
-        // Opens the side menu and picks the entry.
+        // Opens the side menu and picks the entry; with no title it leaves the menu open.
         public string Menu(string title)
         {
             if (!(MainPage is MasterDetailPage main))
                 return "no menu on this screen";
             main.IsPresented = true;
+            if (title.Length == 0)
+                return null;
             var list = Visible(main.Master).OfType<ListView>().FirstOrDefault();
             var index = list == null ? -1 : Rows(list).FindIndex(r => Has(RowText(r.Views, false), title));
             if (index < 0)

@@ -10,7 +10,7 @@ namespace BRARITOR.Syvelix.Host
 {
     public sealed class Session : IDisposable
     {
-        const string Help = "commands: show | tap TEXT | type PLACEHOLDER TEXT | slide N VALUE | refresh | menu TITLE | back | answer yes|no | wait SECONDS | quit";
+        const string Help = "commands: show | tap TEXT | type PLACEHOLDER TEXT | slide N VALUE | refresh | menu [TITLE] | back | answer yes|no | wait SECONDS | quit";
 
         readonly TextWriter output;
         readonly SynchronizationContext before = SynchronizationContext.Current;
@@ -23,6 +23,8 @@ namespace BRARITOR.Syvelix.Host
         public Session(TextWriter output, string apiUrl = null)
         {
             this.output = output;
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
             if (apiUrl != null)
                 App.App.apiUrl = apiUrl;
             SynchronizationContext.SetSynchronizationContext(loop);
