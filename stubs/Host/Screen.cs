@@ -131,8 +131,9 @@ namespace BRARITOR.Syvelix.Host
             return rows;
         }
 
-        static string RowText(List<Element> views, bool withImages) =>
-            string.Join(" ", views.Select(v => v is Label l ? LabelText(l) : withImages && v is Image i ? FileName(i.Source) : null)
+        // A row's labels and, in brackets, its icons (which mark rows, as a rated team's arrow does).
+        static string RowText(List<Element> views) =>
+            string.Join(" ", views.Select(v => v is Label l ? LabelText(l) : v is Image i && FileName(i.Source) != null ? $"[{FileName(i.Source)}]" : null)
                 .Where(t => !string.IsNullOrEmpty(t)));
 
         public string Print()
@@ -160,7 +161,7 @@ namespace BRARITOR.Syvelix.Host
                         break;
                     case ListView list:
                         foreach (var row in Rows(list))
-                            text.AppendLine("- " + RowText(row.Views, false));
+                            text.AppendLine("- " + RowText(row.Views));
                         break;
                 }
             }
@@ -188,7 +189,7 @@ namespace BRARITOR.Syvelix.Host
                 if (e is ListView list)
                 {
                     var rows = Rows(list);
-                    var index = rows.FindIndex(r => Has(RowText(r.Views, true), what));
+                    var index = rows.FindIndex(r => Has(RowText(r.Views), what));
                     if (index >= 0)
                     {
                         list.NotifyRowTapped(index, null);
@@ -242,7 +243,7 @@ namespace BRARITOR.Syvelix.Host
             if (title.Length == 0)
                 return null;
             var list = Visible(main.Master).OfType<ListView>().FirstOrDefault();
-            var index = list == null ? -1 : Rows(list).FindIndex(r => Has(RowText(r.Views, false), title));
+            var index = list == null ? -1 : Rows(list).FindIndex(r => Has(RowText(r.Views), title));
             if (index < 0)
                 return $"no menu entry \"{title}\"";
             list.NotifyRowTapped(index, null);

@@ -103,7 +103,7 @@ namespace BRARITOR.Syvelix.App.Views
 
             var lblNombre = new CustomLabel { TextColor = Color.White };
             lblNombre.SetBinding(Label.TextProperty, "CurrentAgenda.Producto.Nombre");
-            lblNombre.FontFamily = (string)BuscarRecurso("FjallaOne");
+            lblNombre.FontFamily = (OnPlatform<string>)BuscarRecurso("FjallaOne");
             lblNombre.SetValue(CustomLabel.NamedFontSizeProperty, NamedSize.Large);
             lblNombre.SetValue(CustomLabel.FontSizeFactorProperty, 1.2);
             nombreProducto.Children.Add(lblNombre);
@@ -149,7 +149,7 @@ namespace BRARITOR.Syvelix.App.Views
             var lblEquipo = new Label { TextColor = Color.White };
             lblEquipo.SetBinding(Label.TextProperty, "CurrentEquipo.Alias");
             lblEquipo.FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label));
-            lblEquipo.FontFamily = (string)BuscarRecurso("FjallaOne");
+            lblEquipo.FontFamily = (OnPlatform<string>)BuscarRecurso("FjallaOne");
             lblEquipo.Margin = new Thickness(20, 10);
             principal.Children.Add(lblEquipo);
 
