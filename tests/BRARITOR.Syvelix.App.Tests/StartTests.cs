@@ -26,7 +26,7 @@ namespace BRARITOR.Syvelix.App.Tests
             Assert.Contains("== Agendas de calificación (AgendasPage) ==", run.Output);
             Assert.Contains("[Toolbar sync.png]", run.Output);
             var menu = run.Do("menu");
-            Assert.Contains("Ana López\n- Agenda\n- Acerca de\n- Cerrar sesión\n", menu);
+            Assert.Contains("Ana López\n- [agenda.png] Agenda [flecha.png]\n- [infoIcon.png] Acerca de [flecha.png]\n- [power.png] Cerrar sesión [flecha.png]\n", menu);
         }
 
         [Fact]
@@ -35,7 +35,7 @@ namespace BRARITOR.Syvelix.App.Tests
             using var run = new AppRun().Stored(new Usuario { id = 7, nombre = "Luis", calificaStand = true }).Start();
 
             Assert.Contains("== Seleccione un equipo (StandPage) ==", run.Output);
-            Assert.Contains("- Calificar Stand\n- Acerca de\n- Cerrar sesión\n", run.Do("menu"));
+            Assert.Contains("- [stand.png] Calificar Stand [flecha.png]\n- [infoIcon.png] Acerca de", run.Do("menu"));
         }
 
         [Fact]
@@ -53,7 +53,9 @@ namespace BRARITOR.Syvelix.App.Tests
             using var run = new AppRun().Stored(new Usuario { id = 0, nombre = "Admin" }).Start();
 
             Assert.Contains("(CalificacionesPage) ==", run.Output);
-            Assert.Contains("- Resultados Ameteur\n- Resultados Profesional\n- Resultados Ron\n- Evento\n- Acerca de\n- Cerrar sesión\n", run.Do("menu"));
+            var menu = run.Do("menu");
+            Assert.Contains("- [estrellaRellena.png] Resultados Ameteur [flecha.png]\n- [estrellaRellena.png] Resultados Profesional [flecha.png]\n", menu);
+            Assert.Contains("- [estrellaRellena.png] Resultados Ron [flecha.png]\n- [event_icon.png] Evento [flecha.png]\n- [infoIcon.png] Acerca de", menu);
         }
 
         [Fact]
