@@ -69,6 +69,9 @@ namespace BRARITOR.Syvelix.App.Tests
             return Output.Substring(start);
         }
 
+        public string SignIn(string user, string password) =>
+            Do("tap Iniciar sesión", "type Usuario " + user, "type Contraseña " + password, "tap Ingresar");
+
         public void Dispose()
         {
             Session?.Dispose();
