@@ -210,6 +210,8 @@ namespace BRARITOR.Syvelix.App.Tests
             Assert.Contains("Los Asadores\nPRODUCTO POLLO\n- 1 Los Asadores 79\n- 2 Brasas del Sur 60\n- -1 Fuego Lento 0\n", pollo);
             Assert.DoesNotContain("GENERAL\n-", pollo);
             Assert.Contains("Fuego Lento\nPRODUCTO RES\n- 1 Fuego Lento 70\n", run.Do("tap RES"));
+            // With no rating of a product there is no winner: every row stands at -1.
+            Assert.Contains("QUESO]\nPRODUCTO NUCA\n- -1 ", run.Do("tap NUCA"));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using BRARITOR.Syvelix.App.Models;
@@ -16,6 +17,18 @@ namespace BRARITOR.Syvelix.App.Tests
 
             Assert.Matches(@"-> splash \(Inicial\)\s+-> Video \(VideoPage\)", run.Output);
             Assert.Contains("== login (Login) ==", run.Do("tap Iniciar sesión"));
+        }
+
+        [Fact]
+        public void AStoreThatNoLongerReadsIsWipedAndTheAppStartsAfresh()
+        {
+            using var run = new AppRun();
+            File.WriteAllText(Path.Combine(run.Home, "default.realm"), "{ \"a store of another version\": 1 }");
+
+            run.Start();
+
+            Assert.Contains("== Video (VideoPage) ==", run.Output);
+            Assert.False(File.Exists(Path.Combine(run.Home, "default.realm")));
         }
 
         [Fact]
