@@ -70,7 +70,7 @@ namespace BRARITOR.Syvelix.Host
                 return;
             var previous = shown;
             shown = page;
-            for (Element e = page; e is Page p; e = e.Parent)
+            foreach (var p in PageAndContainers(page))
                 p.IsPlatformEnabled = true;
             output.WriteLine("-> " + Header(page));
             previous?.SendDisappearing();
