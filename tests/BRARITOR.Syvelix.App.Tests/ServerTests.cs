@@ -119,8 +119,9 @@ namespace BRARITOR.Syvelix.App.Tests
             using var server = new ApiServer();
             using var run = new AppRun(server.Url).Start();
             run.SignIn("juez1", "11112222");
-            run.Do("tap Pollo", "tap Asadores", "slide 1 80.7", "slide 2 70", "slide 3 90", "slide 4 60", "slide 5 100");
+            var rating = run.Do("tap Pollo", "tap Asadores", "slide 1 80.7", "slide 2 70", "slide 3 90", "slide 4 60", "slide 5 100");
 
+            Assert.Matches(@"^TOTAL PONDERADO\n79\.2(1|09)\d*\n", rating.Substring(rating.LastIndexOf("TOTAL PONDERADO")));
             var shown = run.Do("tap CALIFICAR");
 
             Assert.Contains("- Brasas [flecha.png]\n- Parrilla [flecha.png]\n- Asadores [flecha_blanca.png]\n", shown);

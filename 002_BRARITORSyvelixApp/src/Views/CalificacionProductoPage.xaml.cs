@@ -27,9 +27,7 @@ namespace BRARITOR.Syvelix.App.Views
 
         public void Slider_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            // Five sliders each capped at 100 are summed and divided by 3, so the total can reach
-            // 500/3 ≈ 166.67; e.g. all at 60 gives 300/3 = 100.
-            double punteo = (sliderTextura.Value + sliderSabor.Value + sliderJugosidad.Value + sliderAspecto.Value + sliderOriginalidad.Value) / 3;
+            double punteo = sliderSabor.Value * .3 + sliderTextura.Value * .3 + sliderJugosidad.Value * .2 + sliderAspecto.Value * .1 + sliderOriginalidad.Value * .1;
 
             Total.Text = punteo.ToString();
         }
