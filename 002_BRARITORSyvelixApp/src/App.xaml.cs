@@ -100,16 +100,14 @@ namespace BRARITOR.Syvelix.App
             {
                 if (stopWatch.IsRunning)
                 {
-                    // Elapsed.Seconds is only the seconds component (0-59), not total seconds, so
-                    // the check passes only when that component reaches 30 or more; e.g. 65 s
-                    // elapsed gives 5 and the refresh is skipped.
-                    if (stopWatch.Elapsed.Seconds >= defaultTimespan)
+                    // The whole time elapsed counts, so 65 s passes as well as 30 s.
+                    if (stopWatch.Elapsed.TotalSeconds >= defaultTimespan)
                     {
                         // User starts as a new Usuario, so this is true unless it was set to null
                         // elsewhere.
                         if (User != null)
                         {
-                            Realm database = Realm.GetInstance();
+                            using Realm database = Realm.GetInstance();
                             if (!User.calificaStand)
                             {
                                 int count = database.All<CalificacionEstatica>().ToList().Count > 0 ? database.All<CalificacionEstatica>().Where(p => p.Sincronizado == false).ToList().Count : 0;

@@ -21,12 +21,17 @@ IResult Locked(Func<IResult> handle)
 
 var api = app.MapGroup("/api");
 
-api.MapGet("/Auth", (string username, string password) => Locked(() =>
+// The credentials come as a form in the request's body.
+api.MapPost("/Auth", async (HttpRequest request) =>
 {
-    var juez = contest.Jueces.FirstOrDefault(j => j.username == username && j.password == password);
-    return juez == null ? Results.Unauthorized()
-        : Results.Ok(new { juez.id, juez.nombre, juez.apellidos, juez.calificaStand, juez.grupoJuezId });
-}));
+    var form = await request.ReadFormAsync();
+    return Locked(() =>
+    {
+        var juez = contest.Jueces.FirstOrDefault(j => j.username == form["username"] && j.password == form["password"]);
+        return juez == null ? Results.Unauthorized()
+            : Results.Ok(new { juez.id, juez.nombre, juez.apellidos, juez.calificaStand, juez.grupoJuezId });
+    });
+});
 
 api.MapPatch("/Juez", (Juez sent) => Locked(() =>
 {
@@ -99,11 +104,10 @@ api.MapGet("/CalificacionEstatica/Product/{args}", (string args) => Locked(() =>
     return Results.Ok(contest.Ranking(a["productoId"], a["type"], a["topN"]));
 }));
 
-// The app sends no "topN=" here: "N&type=T".
 api.MapGet("/CalificacionEstatica/General/{args}", (string args) => Locked(() =>
 {
     var a = Args(args);
-    return Results.Ok(contest.General(a["type"], a[""]));
+    return Results.Ok(contest.General(a["type"], a["topN"]));
 }));
 
 api.MapPost("/ParametrosGenerales/FinishEvent", () => Locked(() =>

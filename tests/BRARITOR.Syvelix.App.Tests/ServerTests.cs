@@ -99,6 +99,44 @@ namespace BRARITOR.Syvelix.App.Tests
         }
 
         [Fact]
+        public void ARatingsOfAnotherProductWhoseIdHoldsThisOnesDoNotStandForThem()
+        {
+            using var server = new ApiServer();
+            using var run = new AppRun(server.Url).Start();
+            run.SignIn("juez2", "22223333");
+
+            // Ron (12) is rated first, so its teams are stored as synced for "12"; Res (2) is not.
+            var shown = run.Do("tap Ron", "back", "tap Res");
+
+            Assert.Contains("- Fuego [flecha_blanca.png]\n", shown);
+            Assert.Contains("- Humo [flecha_blanca.png]\n", shown);
+        }
+
+        [Fact]
+        public void WhenARatingCannotBeFetchedTheStoredTeamsShowOnce()
+        {
+            using var server = new ApiServer();
+            using var front = new FailingFront(server, (method, path) => path.Contains("/CalificacionEstatica/"));
+            using var run = new AppRun(front.Url).Stored(Ana).Start();
+
+            var shown = run.Do("tap Pollo");
+
+            Assert.EndsWith("Zona Norte\n- Asadores [flecha.png]\n[Toolbar sync.png]\n", shown);
+        }
+
+        [Fact]
+        public void APendingRatingTheServerRefusesIsKeptWhileTheTeamsLoad()
+        {
+            using var server = new ApiServer();
+            using var front = new FailingFront(server, (method, path) => method == "PATCH");
+            var pending = new CalificacionEstatica { Id = 0, JuezId = 1, ProductoId = 1, EquipoId = 2, PunteoSabor = 50, Sincronizado = false };
+            using var run = new AppRun(front.Url).Stored(Ana, pending).Start();
+
+            Assert.Contains("- Asadores [flecha.png]\n- Brasas [flecha.png]\n- Parrilla [flecha.png]\n", run.Do("tap Pollo"));
+            Assert.Equal(50, AppRun.Store.All<CalificacionEstatica>().Single(c => !c.Sincronizado).PunteoSabor);
+        }
+
+        [Fact]
         public void PendingRatingsAreSentBeforeTheTeamsLoad()
         {
             using var server = new ApiServer();
@@ -186,6 +224,16 @@ namespace BRARITOR.Syvelix.App.Tests
         }
 
         [Fact]
+        public void WhenAStandRatingCannotBeFetchedTheStoredTeamsShowOnce()
+        {
+            using var server = new ApiServer();
+            using var front = new FailingFront(server, (method, path) => path.Contains("/CalificacionStand/"));
+            using var run = new AppRun(front.Url).Start();
+
+            Assert.EndsWith("STAND\n- Toldo 1 Los Asadores [flecha.png]\n[Toolbar sync.png]\n", run.SignIn("stand1", "33334444"));
+        }
+
+        [Fact]
         public void AStandRatingOfZeroIsRefused()
         {
             using var server = new ApiServer();
@@ -213,6 +261,14 @@ namespace BRARITOR.Syvelix.App.Tests
             Assert.Contains("Fuego Lento\nPRODUCTO RES\n- 1 Fuego Lento 70\n", run.Do("tap RES"));
             // With no rating of a product there is no winner: every row stands at -1.
             Assert.Contains("QUESO]\nPRODUCTO NUCA\n- -1 ", run.Do("tap NUCA"));
+        }
+
+        [Fact]
+        public void WithTheServerDownEachResultsPageSaysItCannotBeReached()
+        {
+            using var run = new AppRun().Stored(new Usuario { id = 0, nombre = "Admin" }).Start();
+
+            Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(run.Output, "ALERT Importante \\| No ha sido posible comunicarse con el servidor").Count);
         }
 
         [Fact]

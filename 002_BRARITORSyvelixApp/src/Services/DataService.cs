@@ -14,16 +14,14 @@ namespace BRARITOR.Syvelix.App.Services
 
         public async Task<IEnumerable<T>> GetItemsAsync(string route)
         {
-            client.BaseAddress = new Uri(App.apiUrl + route);
-            HttpResponseMessage response = await client.GetAsync(client.BaseAddress);
+            HttpResponseMessage response = await client.GetAsync(new Uri(App.apiUrl + route));
             response.EnsureSuccessStatusCode();
             return await Task.FromResult(JsonConvert.DeserializeObject<List<T>>(await response.Content.ReadAsStringAsync()));
         }
 
         public async Task<IEnumerable<T>> GetItemsByParametersAsync(string route,string parameter)
         {
-            client.BaseAddress = new Uri(App.apiUrl + route + "/"+ parameter);
-            HttpResponseMessage response = await client.GetAsync(client.BaseAddress);
+            HttpResponseMessage response = await client.GetAsync(new Uri(App.apiUrl + route + "/"+ parameter));
             if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 return await Task.FromResult(new List<T>());
@@ -34,12 +32,12 @@ namespace BRARITOR.Syvelix.App.Services
 
         public async Task<T> GetItemByParametersAsync(string route, string parameter)
         {
-            client.BaseAddress = new Uri(App.apiUrl + route + "/" + parameter);
-            HttpResponseMessage response = await client.GetAsync(client.BaseAddress);
+            HttpResponseMessage response = await client.GetAsync(new Uri(App.apiUrl + route + "/" + parameter));
             if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 return await Task.FromResult(default(T));
             }
+            response.EnsureSuccessStatusCode();
             return await Task.FromResult(JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync()));
         }
 

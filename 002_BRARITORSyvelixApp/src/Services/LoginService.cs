@@ -1,6 +1,7 @@
 using BRARITOR.Syvelix.App.Models;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -14,8 +15,9 @@ namespace BRARITOR.Syvelix.App.Services
         public async Task<Usuario> GetItemAsync(string UserName, string Password)
         {
             var client = new HttpClient();
-            client.BaseAddress = new Uri(App.apiUrl + "Auth" + string.Format("?username={0}&password={1}", Uri.EscapeDataString(UserName ?? ""), Uri.EscapeDataString(Password ?? "")));
-            HttpResponseMessage response = await client.GetAsync(client.BaseAddress);
+            client.BaseAddress = new Uri(App.apiUrl + "Auth");
+            var credentials = new FormUrlEncodedContent(new Dictionary<string, string> { { "username", UserName ?? "" }, { "password", Password ?? "" } });
+            HttpResponseMessage response = await client.PostAsync(client.BaseAddress, credentials);
 
             if (response.IsSuccessStatusCode)
             {

@@ -60,6 +60,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Importante", "No ha sido posible comunicarse con el servidor, por favor verifique su conexión a internet.", "Entendido");
             }
             finally
             {
@@ -107,9 +108,9 @@ namespace BRARITOR.Syvelix.App.ViewModels
                 {                    
                     Equipos.Add(item);
                 }
-                // Local scores for this judge and product are dropped here and then rebuilt from
-                // the server in SincronizarCalificaciones.
-                var calificados = realmDB.All<CalificacionEstatica>().ToList().Where(p=>p.JuezId == App.User.id && p.ProductoId == CurrentAgenda.Producto.Id);
+                // Synced local scores for this judge and product are dropped here and then rebuilt
+                // from the server in SincronizarCalificaciones; unsent ones are kept for the next sync.
+                var calificados = realmDB.All<CalificacionEstatica>().ToList().Where(p=>p.JuezId == App.User.id && p.ProductoId == CurrentAgenda.Producto.Id && p.Sincronizado);
                 realmDB.Write(() =>
                 {
                     foreach (var item in calificados)
@@ -121,6 +122,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             }
             catch (Exception ex)
             {
+                Equipos.Clear();
                 var localEquipos = realmDB.All<Equipo>().ToList().Where(p=>p.PosicionNav.GrupoPosicionId == CurrentAgenda.GrupoPosicion.Id).ToList();
                 await obtenerDatosLocales(realmDB, localEquipos);
             }
@@ -138,9 +140,9 @@ namespace BRARITOR.Syvelix.App.ViewModels
                 if (save)
                 {
                     // ProductoSinc holds a comma-separated list of product ids whose scores were
-                    // pulled for this team, e.g. "3" then "3,7". The check is a substring match,
-                    // so id 1 is seen as present in "12".
-                    item.ProductoSinc = (item.ProductoSinc == null || item.ProductoSinc.Length == 0) ? CurrentAgenda.Producto.Id.ToString() : item.ProductoSinc.Contains(CurrentAgenda.Producto.Id.ToString()) ? item.ProductoSinc : $"{item.ProductoSinc},{CurrentAgenda.Producto.Id}";
+                    // pulled for this team, e.g. "3" then "3,7". Each id is matched whole, so id 1
+                    // is not seen as present in "12".
+                    item.ProductoSinc = (item.ProductoSinc == null || item.ProductoSinc.Length == 0) ? CurrentAgenda.Producto.Id.ToString() : item.ProductoSinc.Split(',').Contains(CurrentAgenda.Producto.Id.ToString()) ? item.ProductoSinc : $"{item.ProductoSinc},{CurrentAgenda.Producto.Id}";
                     realmDB.Write(() =>
                     {
                         realmDB.Add(item, true);
@@ -150,7 +152,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                 {
                     using (var transaction = realmDB.BeginWrite())
                     {
-                        item.ProductoSinc = (item.ProductoSinc == null || item.ProductoSinc.Length == 0) ? CurrentAgenda.Producto.Id.ToString() : item.ProductoSinc.Contains(CurrentAgenda.Producto.Id.ToString()) ? item.ProductoSinc : $"{item.ProductoSinc},{CurrentAgenda.Producto.Id}";
+                        item.ProductoSinc = (item.ProductoSinc == null || item.ProductoSinc.Length == 0) ? CurrentAgenda.Producto.Id.ToString() : item.ProductoSinc.Split(',').Contains(CurrentAgenda.Producto.Id.ToString()) ? item.ProductoSinc : $"{item.ProductoSinc},{CurrentAgenda.Producto.Id}";
                         transaction.Commit();
                     }
                 }
@@ -162,8 +164,8 @@ namespace BRARITOR.Syvelix.App.ViewModels
                     if (calificacion.Id == 0)
                     {
                         // A server record with id 0 gets the next local id, e.g. local max 41
-                        // gives 42. Max on an empty table has no value to return and throws.
-                        calificacion.Id = realmDB.All<CalificacionEstatica>().Max(p => p.Id) + 1;
+                        // gives 42; an empty table gives 1.
+                        calificacion.Id = realmDB.All<CalificacionEstatica>().ToList().Select(p => p.Id).DefaultIfEmpty().Max() + 1;
                     }
                     // Marked as synced so SincItems does not send it back to the server.
                     calificacion.Sincronizado = true;
@@ -181,7 +183,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
         /// </summary>
         private async Task obtenerDatosLocales(Realm realmDB, List<Equipo> equipoDB)
         {
-            var sincLoc = equipoDB.Where(p => p.ProductoSinc.Contains(CurrentAgenda.Producto.Id.ToString())).ToList();
+            var sincLoc = equipoDB.Where(p => p.ProductoSinc.Split(',').Contains(CurrentAgenda.Producto.Id.ToString())).ToList();
             if (sincLoc == null || sincLoc.Count == 0)
             {
                 await SincronizarCalificaciones(realmDB, equipoDB);

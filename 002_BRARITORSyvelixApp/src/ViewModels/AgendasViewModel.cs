@@ -72,7 +72,8 @@ namespace BRARITOR.Syvelix.App.ViewModels
                 catch (Exception ex)
                 {
                     // On failure the list stays as it was, and may already hold some entries if
-                    // the server load stopped partway.
+                    // the server load stopped partway; the user is told.
+                    await Application.Current.MainPage.DisplayAlert("Importante", "No ha sido posible comunicarse con el servidor, por favor verifique su conexión a internet.", "Entendido");
                     return;
                 }
             }
@@ -106,6 +107,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             }
             catch (Exception)
             {                
+                Agendas.Clear();
                 var realmDB = Realm.GetInstance();
                 var agenda = realmDB.All<Agenda>().ToList().OrderBy(p=>p.HoraInicio).ToList();
                 foreach (Agenda item in agenda)

@@ -222,6 +222,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Importante", "No ha sido posible comunicarse con el servidor, por favor verifique su conexión a internet.", "Entendido");
             }
             finally
             {

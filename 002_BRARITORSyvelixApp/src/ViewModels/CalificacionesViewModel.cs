@@ -677,9 +677,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                     }
                 }
 
-                // This query string has no "topN=" key before the count, unlike the per-product
-                // request above.
-                var calificacionesGeneral = await DataStoreCal.GetItemsByParametersAsync("CalificacionEstatica/General", $"{cantE}&type={(int)calificationType}");
+                var calificacionesGeneral = await DataStoreCal.GetItemsByParametersAsync("CalificacionEstatica/General", $"topN={cantE}&type={(int)calificationType}");
 
                 CalificacionAllProd = calificacionesGeneral.ToList();
 
@@ -690,11 +688,12 @@ namespace BRARITOR.Syvelix.App.ViewModels
             }
             catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Importante", "No ha sido posible comunicarse con el servidor, por favor verifique su conexión a internet.", "Entendido");
             }
             finally
             {
-                // Any failure stops the load, keeps whatever lists were already set, and still
-                // clears IsBusy so the load can run again.
+                // Any failure stops the load, is reported, keeps whatever lists were already set,
+                // and still clears IsBusy so the load can run again.
                 IsBusy = false;
             }
         }

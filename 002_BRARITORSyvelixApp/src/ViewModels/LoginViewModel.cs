@@ -39,7 +39,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             IsBusy = true;
             try
             {
-                if (string.IsNullOrEmpty(UserName) && string.IsNullOrEmpty(Password))
+                if (string.IsNullOrEmpty(UserName) || string.IsNullOrEmpty(Password))
                 {
                     await Application.Current.MainPage.DisplayAlert("Importante", "Es necesario ingresar tus credenciales de acceso.", "Entendido");
                 }

@@ -51,6 +51,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             }
             catch (Exception e )
             {
+                await Application.Current.MainPage.DisplayAlert("Importante", "No ha sido posible comunicarse con el servidor, por favor verifique su conexión a internet.", "Entendido");
                 return;
             }
             finally
@@ -102,6 +103,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             }
             catch (Exception e)
             {
+                this.Equipos.Clear();
                 var equipoDB = realmDB.All<Equipo>().ToList().ToList();
                 await obtenerDatosLocales(realmDB, equipoDB);
             }
@@ -127,7 +129,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                     calificacion.Sincronizado = true;
                     if (calificacion.Id == 0)
                     {
-                        calificacion.Id = realmDB.All<CalificacionStand>().Max(p => p.Id) + 1;
+                        calificacion.Id = realmDB.All<CalificacionStand>().ToList().Select(p => p.Id).DefaultIfEmpty().Max() + 1;
                     }
 
                     realmDB.Write(() =>

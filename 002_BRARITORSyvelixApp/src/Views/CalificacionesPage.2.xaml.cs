@@ -54,16 +54,16 @@ namespace BRARITOR.Syvelix.App.Views
                 lstLista.ItemsSource = dbCuarteto.QueryBy(x => x.IdChampionship == _IdCampeonato, x => x.Posicion);
             }
            
-            IsBusy = true;
+            IsBusy = false;
         }
 
         /// <summary>
-        /// Handles the dish buttons; ClassId holds the category name. It does nothing for the
-        /// overall list.
+        /// Handles the dish buttons, which only the overall list shows; ClassId holds the category
+        /// name. It does nothing for the category list.
         /// </summary>
         private async void Ver(object sender, EventArgs e)
         {
-            if (dbCuarteto != null)
+            if (db != null)
             {
                 var link = sender as ImageButton;
 

@@ -134,7 +134,7 @@ namespace BRARITOR.Syvelix.App.Views
 
                 try
                 {
-                    Realm realmDB = Realm.GetInstance();
+                    using Realm realmDB = Realm.GetInstance();
 
                     await Navigation.PushModalAsync(new SincPage(viewModel));
                     //Actualizar toda la informacion de las calificaciones

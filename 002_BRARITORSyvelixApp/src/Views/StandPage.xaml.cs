@@ -49,6 +49,7 @@ namespace BRARITOR.Syvelix.App.Views
                 }
                 catch (Exception)
                 {
+                    await DisplayAlert("Importante", "No ha sido posible comunicarse con el servidor, por favor verifique su conexión a internet.", "Entendido");
                 }
                 finally
                 {
