@@ -99,7 +99,7 @@ namespace BRARITOR.Syvelix.App.Tests
         }
 
         [Fact]
-        public void ARatingsOfAnotherProductWhoseIdHoldsThisOnesDoNotStandForThem()
+        public void TeamsSyncedForProduct12AreNotTakenAsSyncedForProduct2()
         {
             using var server = new ApiServer();
             using var run = new AppRun(server.Url).Start();
