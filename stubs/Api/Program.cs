@@ -11,7 +11,7 @@ var contest = Contest.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
 
 // The app puts some arguments into the path as "a=1&b=2".
 static Dictionary<string, int> Args(string segment) =>
-    segment.Split('&').Select(p => p.Split('=', 2)).ToDictionary(p => p.Length > 1 ? p[0] : "", p => int.Parse(p[p.Length - 1]));
+    segment.Split('&').Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => int.Parse(p[1]));
 
 IResult Locked(Func<IResult> handle)
 {
