@@ -36,9 +36,9 @@ namespace BRARITOR.Syvelix.App.Views
             
             IconoSync = App.IconoSincronizacion;
             MasterBehavior = MasterBehavior.SplitOnPortrait;
-            // A logged-in user with calificaStand starts on StandPage (id 2), otherwise on agendas
-            // (id 0). With no user or an id of 0 or less, the three score pages are registered as
-            // ids 3, 4 and 5 and the first one is shown.
+            // A logged-in user with calificaStand starts on StandPage (Stand), otherwise on agendas
+            // (Agenda). With no user or an id of 0 or less, the three score pages are registered as
+            // Result, ResultPro and ResultRon and the first one is shown.
             if (App.User != null && App.User.id > 0)
             {
                 if (App.User.calificaStand)
@@ -51,11 +51,11 @@ namespace BRARITOR.Syvelix.App.Views
                     {
                         Detail.Navigation.RemovePage(item);
                     }
-                    MenuPages.Add(2, (NavigationPage)Detail);
+                    MenuPages.Add((int)MenuItemType.Stand, (NavigationPage)Detail);
                 }
                 else
                 {
-                    MenuPages.Add(0, (NavigationPage)Detail);
+                    MenuPages.Add((int)MenuItemType.Agenda, (NavigationPage)Detail);
                 }
             }
             else
@@ -65,9 +65,9 @@ namespace BRARITOR.Syvelix.App.Views
                 {
                     Detail.Navigation.RemovePage(item);
                 }
-                MenuPages.Add(3, (NavigationPage)Detail);
-                MenuPages.Add(4, new NavigationPage(new CalificacionesProfessionalPage()));
-                MenuPages.Add(5, new NavigationPage(new CalificacionesRonPage()));
+                MenuPages.Add((int)MenuItemType.Result, (NavigationPage)Detail);
+                MenuPages.Add((int)MenuItemType.ResultPro, new NavigationPage(new CalificacionesProfessionalPage()));
+                MenuPages.Add((int)MenuItemType.ResultRon, new NavigationPage(new CalificacionesRonPage()));
             }
             // The page binds to itself so that the toolbar's IconoSync binding resolves.
             BindingContext = this;
@@ -75,31 +75,31 @@ namespace BRARITOR.Syvelix.App.Views
         public async Task NavigateFromMenu(int id)
         {
             IconoSync = App.IconoSincronizacion;
-            // Ids 3, 4 and 5 are only created in the constructor. If they were never registered,
-            // MenuPages[id] below throws KeyNotFoundException.
+            // Result, ResultPro and ResultRon are only created in the constructor. If they were
+            // never registered, MenuPages[id] below throws KeyNotFoundException.
             if (!MenuPages.ContainsKey(id))
             {
                 switch (id)
                 {
-                    case 0:
+                    case (int)MenuItemType.Agenda:
                         MenuPages.Add(id, new NavigationPage(new AgendasPage()));
                         break;
-                    case 1:
+                    case (int)MenuItemType.About:
                         MenuPages.Add(id, new NavigationPage(new AboutPage()));
                         break;
                     case 6:
                         MenuPages.Add(id, new NavigationPage(new InstructionsPage()));
                         break;
-                    case 2:
+                    case (int)MenuItemType.Stand:
                         MenuPages.Add(id, new NavigationPage(new StandPage()));
                         break;
-                    case 7:
+                    case (int)MenuItemType.Event:
                         MenuPages.Add(id, new NavigationPage(new EventPage()));
                         break;
-                    // Id 8 logs the user out. It clears the user, empties the whole local Realm
+                    // Logout logs the user out. It clears the user, empties the whole local Realm
                     // (including scores not yet synced), and replaces the root page, so it returns
                     // before the Detail swap.
-                    case 8:
+                    case (int)MenuItemType.Logout:
                         App.User = null;
                         await Realm.GetInstance().WriteAsync(realmd =>
                         {
@@ -172,10 +172,10 @@ namespace BRARITOR.Syvelix.App.Views
                     }
                     else
                     {
-                        List<CalificacionStand> CalificacionesEstaticas = realmDB.All<CalificacionStand>().Where(p => p.Sincronizado == false).ToList();
+                        List<CalificacionStand> CalificacionesStand = realmDB.All<CalificacionStand>().Where(p => p.Sincronizado == false).ToList();
 
                         var DataStore = new DataService<CalificacionStand>();
-                        foreach (var item in CalificacionesEstaticas)
+                        foreach (var item in CalificacionesStand)
                         {
                             if (await DataStore.UpdateItemAsync("CalificacionStand", item))
                             {
