@@ -15,7 +15,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
         public DataService<ParametrosGenerales> DataStore => new DataService<ParametrosGenerales>();
         public Command LoadParametersCommand { get; set; }
         public Command EndEventCommand { get; set; }
-        public Command SetWinnerPACCommand { get; set; }
+        public Command SetWinnerPCACommand { get; set; }
         private bool openEvent;
 
         private PCAWinner _PCAWinner;
@@ -54,7 +54,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             Title = "Evento";
             LoadParametersCommand = new Command(async () => await ExecuteLoadParameterCommand());
             EndEventCommand = new Command(async () => await ExecuteEndEventCommand());
-            SetWinnerPACCommand = new Command(async () => await ExecuteSetWinnerPACCommand());
+            SetWinnerPCACommand = new Command(async () => await ExecuteSetWinnerPCACommand());
         }
 
         private async Task ExecuteLoadParameterCommand()
@@ -150,7 +150,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             }
         }
 
-        private async Task ExecuteSetWinnerPACCommand()
+        private async Task ExecuteSetWinnerPCACommand()
         {
             if (IsBusy)
                 return;
