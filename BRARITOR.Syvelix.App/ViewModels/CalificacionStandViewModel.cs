@@ -69,10 +69,10 @@ namespace BRARITOR.Syvelix.App.ViewModels
                 {
                     // The record is found again by id so the Sincronizado flag is set on the
                     // stored object.
-                    var itemsAdd = realmDB.All<CalificacionStand>().Where(p => p.Id == Calificacion.Id).FirstOrDefault();
+                    var calificacionGuardada = realmDB.All<CalificacionStand>().Where(p => p.Id == Calificacion.Id).FirstOrDefault();
                     using (var transaction = realmDB.BeginWrite())
                     {
-                        itemsAdd.Sincronizado = true;
+                        calificacionGuardada.Sincronizado = true;
                         transaction.Commit();
                     }
                     return;

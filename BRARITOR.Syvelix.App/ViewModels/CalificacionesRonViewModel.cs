@@ -13,9 +13,9 @@ namespace BRARITOR.Syvelix.App.ViewModels
     /// </summary>
     class CalificacionesRonViewModel : BaseViewModel
     {
-        public DataService<Producto> DataStoreProd => new DataService<Models.Producto>();
+        public DataService<Producto> DataStoreProd => new DataService<Producto>();
         public Command LoadItemsCommand { get; set; }
-        public DataService<Calificaciones> DataStoreCal => new DataService<Models.Calificaciones>();
+        public DataService<Calificaciones> DataStoreCal => new DataService<Calificaciones>();
         public List<Calificaciones> _CalificacionProd1;
         public List<Calificaciones> _CalificacionAllProd;
         public List<Calificaciones> _CalificacionAllTemp;
@@ -197,16 +197,16 @@ namespace BRARITOR.Syvelix.App.ViewModels
             {
                 // The number of Equipo records is passed as topN, so every team can appear in each
                 // product's ranking.
-                var calificaciones1 = await DataStoreCal.GetItemsAsync("Equipo");
+                var equipos = await DataStoreCal.GetItemsAsync("Equipo");
                 var cantE = 0;
-                if (calificaciones1 != null)
+                if (equipos != null)
                 {
-                    cantE = calificaciones1.Count();
+                    cantE = equipos.Count();
                 }
                 productosC = await DataStoreProd.GetItemsAsync("Producto");
                 foreach (var pro in productosC)
                 {
-                    var calificaciones = await DataStoreCal.GetItemsByParametersAsync("CalificacionEstatica/Product", $"topN={cantE}&productoId={pro.Id}&type={0}");
+                    var calificaciones = await DataStoreCal.GetItemsByParametersAsync("CalificacionEstatica/Product", $"topN={cantE}&productoId={pro.Id}&type=0");
                     // The winner is the first item with a non-negative Posicion, relying on the
                     // order in which the server returns the list.
                     var ganador = calificaciones.Where(w => w.Posicion >= 0).FirstOrDefault();

@@ -28,7 +28,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
         /// Sent to the server as its integer value, so the enum numbers must match what the server
         /// expects.
         /// </summary>
-        public CalificacionType calificationType;
+        public CalificacionType calificacionType;
 
         public List<Calificaciones> _CalificacionProd1;
         public List<Calificaciones> _CalificacionProd2;
@@ -553,7 +553,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
         /// </summary>
         public CalificacionesViewModel(CalificacionType calificacionType)
         {
-            this.calificationType = calificacionType;
+            this.calificacionType = calificacionType;
             page1 = true;
             page2 = false;
             page3 = false;
@@ -628,7 +628,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                 foreach (var item in productosC) //cicla productos
                 {
 
-                    var calificacionProds = await DataStoreCal.GetItemsByParametersAsync("CalificacionEstatica/Product", $"topN={cantE}&productoId={item.Id}&type={(int)calificationType}");
+                    var calificacionProds = await DataStoreCal.GetItemsByParametersAsync("CalificacionEstatica/Product", $"topN={cantE}&productoId={item.Id}&type={(int)calificacionType}");
 
                     // The winner is the first entry with Posicion 0 or more, in the order the
                     // server returns; entries with a negative position are passed over.
@@ -677,7 +677,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                     }
                 }
 
-                var calificacionesGeneral = await DataStoreCal.GetItemsByParametersAsync("CalificacionEstatica/General", $"topN={cantE}&type={(int)calificationType}");
+                var calificacionesGeneral = await DataStoreCal.GetItemsByParametersAsync("CalificacionEstatica/General", $"topN={cantE}&type={(int)calificacionType}");
 
                 CalificacionAllProd = calificacionesGeneral.ToList();
 

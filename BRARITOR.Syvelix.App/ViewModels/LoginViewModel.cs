@@ -58,24 +58,24 @@ namespace BRARITOR.Syvelix.App.ViewModels
                     try
                     {
                         Usuario = new Usuario();
-                        LoginService em = new LoginService();
-                        var items = await em.GetItemAsync(UserName, Password);
+                        LoginService loginService = new LoginService();
+                        var usuario = await loginService.GetItemAsync(UserName, Password);
 
-                        if (items != null)
+                        if (usuario != null)
                         {
                             var id = await AppCenter.GetInstallIdAsync();
 
-                            App.User = items;
+                            App.User = usuario;
                             App.User.appCenterId = id + "";
                             App.User.deviceSo = DeviceInfo.Platform + "";
 
-                            var succes = await DataStore.UpdateItemAsync("Juez", App.User);
-                            if (succes)
+                            var success = await DataStore.UpdateItemAsync("Juez", App.User);
+                            if (success)
                             {
                                 var realmDB = Realm.GetInstance();
                                 realmDB.Write(() =>
                                 {
-                                    realmDB.Add(items, update: true);
+                                    realmDB.Add(usuario, update: true);
                                 });
 
                                 Application.Current.MainPage = new MainPage();

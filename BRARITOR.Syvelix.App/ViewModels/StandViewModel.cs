@@ -104,7 +104,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
             catch (Exception e)
             {
                 this.Equipos.Clear();
-                var equipoDB = realmDB.All<Equipo>().ToList().ToList();
+                var equipoDB = realmDB.All<Equipo>().ToList();
                 await obtenerDatosLocales(realmDB, equipoDB);
             }
         }
@@ -142,8 +142,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
 
         private async Task obtenerDatosLocales(Realm realmDB, List<Equipo> equipoDB)
         {
-            var equipos = equipoDB.ToList();
-            if (equipos == null || equipos.Count == 0)
+            if (equipoDB == null || equipoDB.Count == 0)
             {
                 await SincronizarCalificaciones(realmDB, equipoDB);
             }
@@ -182,8 +181,8 @@ namespace BRARITOR.Syvelix.App.ViewModels
                         var DataStore = new DataService<CalificacionEstatica>();
                         foreach (var item in regsSync)
                         {
-                            var succes = await DataStore.UpdateItemAsync("CalificacionEstatica", item);
-                            if (succes)
+                            var success = await DataStore.UpdateItemAsync("CalificacionEstatica", item);
+                            if (success)
                             {
                                 using (var trans = realmDB.BeginWrite())
                                 {
@@ -207,8 +206,8 @@ namespace BRARITOR.Syvelix.App.ViewModels
                         var DataStore = new DataService<CalificacionStand>();
                         foreach (var item in regsSync)
                         {
-                            var succes = await DataStore.UpdateItemAsync("CalificacionStand", item);
-                            if (succes)
+                            var success = await DataStore.UpdateItemAsync("CalificacionStand", item);
+                            if (success)
                             {
                                 using (var trans = realmDB.BeginWrite())
                                 {

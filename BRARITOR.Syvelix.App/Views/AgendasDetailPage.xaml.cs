@@ -45,16 +45,16 @@ namespace BRARITOR.Syvelix.App.Views
                     var calificacionP = realm.All<CalificacionEstatica>().ToList().Where(p => p.JuezId == App.User.id && p.ProductoId == viewModel.CurrentAgenda.Producto.Id && p.EquipoId == item.Id).FirstOrDefault();
                     if(calificacionP == null)
                     {
-                        var _dataStore_Calificacion = new DataService<CalificacionEstatica>();
-                        calificacionP = await _dataStore_Calificacion.GetItemByParametersAsync("CalificacionEstatica", $"juezId={App.User.id}&productoId={viewModel.CurrentAgenda.Producto.Id}&equipoId={item.Id}");
+                        var dataService = new DataService<CalificacionEstatica>();
+                        calificacionP = await dataService.GetItemByParametersAsync("CalificacionEstatica", $"juezId={App.User.id}&productoId={viewModel.CurrentAgenda.Producto.Id}&equipoId={item.Id}");
                     }
-                    var cm = new ConsultaCalificacionProductoViewModel(viewModel.CurrentAgenda, item);
-                    cm.Calificacion = calificacionP;
+                    var consultaViewModel = new ConsultaCalificacionProductoViewModel(viewModel.CurrentAgenda, item);
+                    consultaViewModel.Calificacion = calificacionP;
                     // Weighted total: sabor and textura 30% each, jugosidad 20%, aspecto and
                     // originalidad 10% each; weights sum to 1, so scores 8,7,9,6,10 give
                     // 2.4+2.1+1.8+0.6+1.0 = 7.9.
-                    cm.PunteoTotal = Math.Round(cm.Calificacion.PunteoSabor * .3 + cm.Calificacion.PunteoTextura * .3 + cm.Calificacion.PunteoJugosidad * .2 + cm.Calificacion.PunteoAspecto * .1 + cm.Calificacion.PunteoOriginalidad * .1, 2).ToString();
-                    await Navigation.PushAsync(new ConsultaCalificacionProductoPage(cm));
+                    consultaViewModel.PunteoTotal = Math.Round(consultaViewModel.Calificacion.PunteoSabor * .3 + consultaViewModel.Calificacion.PunteoTextura * .3 + consultaViewModel.Calificacion.PunteoJugosidad * .2 + consultaViewModel.Calificacion.PunteoAspecto * .1 + consultaViewModel.Calificacion.PunteoOriginalidad * .1, 2).ToString();
+                    await Navigation.PushAsync(new ConsultaCalificacionProductoPage(consultaViewModel));
                 }
                 catch (Exception ex)
                 {

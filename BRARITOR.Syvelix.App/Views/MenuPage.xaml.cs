@@ -119,7 +119,7 @@ namespace BRARITOR.Syvelix.App.Views
                 await RootPage.NavigateFromMenu(id);
             };
         }
-        async void ep(System.Object sender, Xamarin.Forms.SelectedItemChangedEventArgs e)
+        async void ListViewMenu_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             if (e.SelectedItem == null)
             {
