@@ -16,7 +16,7 @@ namespace BRARITOR.Syvelix.App.Services
         {
             HttpResponseMessage response = await client.GetAsync(new Uri(App.apiUrl + route));
             response.EnsureSuccessStatusCode();
-            return await Task.FromResult(JsonConvert.DeserializeObject<List<T>>(await response.Content.ReadAsStringAsync()));
+            return JsonConvert.DeserializeObject<List<T>>(await response.Content.ReadAsStringAsync());
         }
 
         public async Task<IEnumerable<T>> GetItemsByParametersAsync(string route,string parameter)
@@ -24,10 +24,10 @@ namespace BRARITOR.Syvelix.App.Services
             HttpResponseMessage response = await client.GetAsync(new Uri(App.apiUrl + route + "/"+ parameter));
             if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
-                return await Task.FromResult(new List<T>());
+                return new List<T>();
             }
             response.EnsureSuccessStatusCode();
-            return await Task.FromResult(JsonConvert.DeserializeObject<List<T>>(await response.Content.ReadAsStringAsync()));
+            return JsonConvert.DeserializeObject<List<T>>(await response.Content.ReadAsStringAsync());
         }
 
         public async Task<T> GetItemByParametersAsync(string route, string parameter)
@@ -35,10 +35,10 @@ namespace BRARITOR.Syvelix.App.Services
             HttpResponseMessage response = await client.GetAsync(new Uri(App.apiUrl + route + "/" + parameter));
             if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
-                return await Task.FromResult(default(T));
+                return default(T);
             }
             response.EnsureSuccessStatusCode();
-            return await Task.FromResult(JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync()));
+            return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
         }
 
         public async Task<bool> UpdateItemAsync(string route,T item)
@@ -56,11 +56,11 @@ namespace BRARITOR.Syvelix.App.Services
 
                 response.EnsureSuccessStatusCode();
 
-                return await Task.FromResult(true);
+                return true;
             }
             catch (Exception e)
             {
-                return await Task.FromResult(false);
+                return false;
             }
         }
 
@@ -77,16 +77,16 @@ namespace BRARITOR.Syvelix.App.Services
 
                 HttpResponseMessage response = await client.SendAsync(request);
                 if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
-                    return await Task.FromResult(default(T));
+                    return default(T);
 
                 string responseString = await response.Content.ReadAsStringAsync();
                 response.EnsureSuccessStatusCode();
 
-                return await Task.FromResult(JsonConvert.DeserializeObject<T>(responseString));
+                return JsonConvert.DeserializeObject<T>(responseString);
             }
             catch (Exception e)
             {
-                return await Task.FromResult(default(T));
+                return default(T);
             }
         }
     }

@@ -21,7 +21,7 @@ namespace BRARITOR.Syvelix.App.Services
 
             if (response.IsSuccessStatusCode)
             {
-               return await Task.FromResult(JsonConvert.DeserializeObject<Usuario>(await response.Content.ReadAsStringAsync()));
+               return JsonConvert.DeserializeObject<Usuario>(await response.Content.ReadAsStringAsync());
             }
             else
             {

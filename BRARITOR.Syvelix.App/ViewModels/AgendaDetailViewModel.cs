@@ -20,7 +20,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
         /// <summary>
         /// Each access builds a new DataService instance.
         /// </summary>
-        public DataService<Equipo> DataStore => new DataService<Models.Equipo>();
+        public DataService<Equipo> DataStore => new DataService<Equipo>();
         public Agenda CurrentAgenda { get; set; }
         public ObservableCollection<Equipo> Equipos { get; set; }
         public Command LoadItemsCommand { get; set; }
@@ -227,7 +227,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                     {
                         //actualiza lado servidor, pendientes por sincronizar
                         var calificacionesDB = realmDB.All<CalificacionEstatica>().Where(p => !p.Sincronizado).ToList();
-                        var service = new DataService<BRARITOR.Syvelix.App.Models.CalificacionEstatica>();
+                        var service = new DataService<CalificacionEstatica>();
                         foreach (var item in calificacionesDB)
                         {
                             var updateServer = await service.UpdateItemAsync("CalificacionEstatica", item);
@@ -255,7 +255,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
                     else
                     {
                         var calificacionesDB = realmDB.All<CalificacionStand>().Where(p => !p.Sincronizado).ToList();
-                        var service = new DataService<BRARITOR.Syvelix.App.Models.CalificacionStand>();
+                        var service = new DataService<CalificacionStand>();
                         foreach (var item in calificacionesDB)
                         {
                             var updateServer = await service.UpdateItemAsync("CalificacionStand", item);

@@ -15,7 +15,7 @@ namespace BRARITOR.Syvelix.App.ViewModels
     /// </summary>
     public class AgendasViewModel : BaseViewModel
     {
-        public DataService<Agenda> DataStore => new DataService<Models.Agenda>();
+        public DataService<Agenda> DataStore => new DataService<Agenda>();
         public ObservableCollection<Agenda> Agendas { get; set; }
         public Command LoadItemsCommand { get; set; }
         public Command RefreshItemsCommand { get; set; }

@@ -20,8 +20,7 @@ namespace BRARITOR.Syvelix.App.Views
         public CalificacionesPage()
         {
             InitializeComponent();
-            // The cast repeats the type already given to Get.
-            calificacionDataManagers = (ICalificacionDataManager)DependencyService.Get<ICalificacionDataManager>();
+            calificacionDataManagers = DependencyService.Get<ICalificacionDataManager>();
             LoadDataTemplate();
         }
         #endregion
