@@ -96,9 +96,9 @@ namespace BRARITOR.Syvelix.App.Views
                     case (int)MenuItemType.Event:
                         MenuPages.Add(id, new NavigationPage(new EventPage()));
                         break;
-                    // Logout logs the user out. It clears the user, empties the whole local Realm
-                    // (including scores not yet synced), and replaces the root page, so it returns
-                    // before the Detail swap.
+                    // Logout clears the user, empties the whole local Realm (including scores not
+                    // yet synced), and replaces the root page, so it returns before the Detail
+                    // swap.
                     case (int)MenuItemType.Logout:
                         App.User = null;
                         await Realm.GetInstance().WriteAsync(realmd =>
